@@ -705,6 +705,10 @@ namespace Audio {
 		public const int ARSC_PREF_SYNC = 1;        // prefer sync'ed unit
 		public const int ARSC_PREF_ASIO = 2;        // use ASIO if available
 
+		/* flags for ar_find_dev(...) and the channel count ar_io_open(...) gets from OpenSoundCard */
+		public enum ARFindConsts { AR_FIND_DF_DRVR = ARSC_PREF_NONE };  // the default driver
+		public enum ARApi { AR_API_DF_M_SYNC_IO = 2 };                   // two synchronous output channels
+
 		/*=====================* general constants *====================*/
 		public const int ARSC_NAMLEN = 40;      // maximum device name lenth
 
