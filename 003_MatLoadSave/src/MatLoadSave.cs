@@ -540,6 +540,7 @@ namespace MatLoadSave
 
         /// <summary>
         /// This is to pass data to dll as bytearray. That's how the cplus compiler prefers strings. 
+        /// The bytes end with a NUL, so native code finds the end of the string.
         /// To use the served string, use encoding.GetString
         /// </summary>
         /// <param name="str"></param>
@@ -547,7 +548,7 @@ namespace MatLoadSave
         public static byte[] ConvertToByteArray(string str)
         {
             System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
-            return encoding.GetBytes(str);
+            return encoding.GetBytes(str + "\0");
         }
 
         #region methods for converting integer,double to bytearray and back to integer,double arrays
