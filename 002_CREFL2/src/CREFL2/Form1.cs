@@ -75,6 +75,7 @@ namespace CREFL2
         public Form1()
         {
             InitializeComponent();
+            InitializeAudioDevice();
             // false fills the text boxes from Parameters instead of parsing them.
             UpdateReflMargin(false);
             UpdateStimulus();
@@ -162,9 +163,9 @@ namespace CREFL2
             Form LSTDB = new FileListDB(directory, "*LST", @"Select LST file...");
             LSTDB.ShowDialog();
             string filename = FileListDB.filename;
-            string lstfile = directory + "\\" + filename;
             // Cancelling the list leaves lst and bLST unchanged.
             if (filename == null) return;
+            string lstfile = Path.Combine(directory, filename);
 
             lst = ReflectanceUtilities.toLST(lstfile);
             if (lst.Count > 0) {
@@ -361,11 +362,10 @@ namespace CREFL2
             UpdateStimName(Parameters.Instance.StimInt);
             UpdateStimulus();
             CurrentRun = null;
+            StartTime = DateTime.Now;
 
             RunREFLECTANCE();
             TemporaryRun.Clear();
-
-            StartTime = DateTime.Now;
 
         }
 
@@ -922,7 +922,7 @@ namespace CREFL2
             dat.rate = Parameters.Instance.SampleRate;
             dat.temp = 25;
 
-            string DATfilename = System.IO.Directory.GetCurrentDirectory() + "\\" + REFLTest.genfn("D", "DAT");
+            string DATfilename = Path.Combine(System.IO.Directory.GetCurrentDirectory(), REFLTest.genfn("D", "DAT"));
             string[] CALfn = new string[ReflectanceRun.Count / 2];
 
             for (int m = 0; m < ReflectanceRun.Count / 2; m++) {
@@ -1091,7 +1091,7 @@ namespace CREFL2
           
             string directory = Directory.GetCurrentDirectory();
             string filename = REFLTest.genfn(fnx[0], fnx[1]);
-            string DATfilename = Directory.GetCurrentDirectory() + "\\" + REFLTest.genfn("D", "DAT");
+            string DATfilename = Path.Combine(Directory.GetCurrentDirectory(), REFLTest.genfn("D", "DAT"));
             directory = directory +"\\"+ filename;            
 
             try {                     
@@ -1321,10 +1321,10 @@ namespace CREFL2
             curdir = Directory.GetCurrentDirectory();
 
 
-            string[] pred = filename.Split('\\');
+            string[] pred = filename.Split('\\', '/');
             string fnamreplace = pred[(pred.Length - 1)];
 
-            direct = string.Join("\\", pred, 0, pred.Length - 1);
+            direct = string.Join(Path.DirectorySeparatorChar.ToString(), pred, 0, pred.Length - 1);
 
             // Changes the working directory for the rest of the session. Later saves, the LST list
             // and the Thevenin text files all use the opened file's folder.
@@ -1350,12 +1350,12 @@ namespace CREFL2
 
             bool thi = false;
 
-            // Expects a full path. The part before the last backslash is passed as the folder for
+            // Expects a full path. The part before the last separator is passed as the folder for
             // the THS list.
-            string[] pred = DirectoryFilename.Split('\\');
+            string[] pred = DirectoryFilename.Split('\\', '/');
             string fnamreplace = pred[(pred.Length - 1)];
 
-            direct = string.Join("\\", pred, 0, pred.Length - 1);
+            direct = string.Join(Path.DirectorySeparatorChar.ToString(), pred, 0, pred.Length - 1);
 
             // "PRB" also matches "PRBX", and the match is case-sensitive. Other names go to
             // TheveninLoad, which asks for a THS file.

@@ -105,7 +105,7 @@ namespace CREFL2
                 // set here, so a later SaveSettings would write to that path.
                 if ( string.IsNullOrEmpty(_Instance.FileName))
                 {
-                    _Instance.FileName = System.Windows.Forms.Application.StartupPath + @"\Default.settings" ;
+                    _Instance.FileName = Path.Combine(System.Windows.Forms.Application.StartupPath, "Default.settings");
                     _Instance.LoadDefaultSettings();
                 }
                 return _Instance ;
