@@ -53,9 +53,10 @@ int load_cal(const char *fn, calfile *cf)
 {
     cf->nvars = sp_mat_size(fn);
     cf->vars = sp_mat_load(fn);
-    VAR *npts = cf->vars ? find(cf, "npts") : NULL, *ncav = cf->vars ? find(cf, "ncav") : NULL;
-    VAR *rate = cf->vars ? find(cf, "rate") : NULL, *scale = cf->vars ? find(cf, "scale") : NULL;
-    VAR *stim = cf->vars ? find(cf, "stim") : NULL;
+    if (cf->vars == NULL)
+        cf->nvars = 0;
+    VAR *npts = find(cf, "npts"), *ncav = find(cf, "ncav"), *rate = find(cf, "rate");
+    VAR *scale = find(cf, "scale"), *stim = find(cf, "stim");
     if (npts == NULL || ncav == NULL || rate == NULL || scale == NULL || stim == NULL) {
         fprintf(stderr, "%s: not a calibration file\n", fn);
         return -1;
