@@ -10,7 +10,7 @@
 #include <string.h>
 #include "sigpro.h"
 
-static double clamp(double v, double lo, double hi)
+static double round_within(double v, double lo, double hi)
 {
     v = round(v);
     return v < lo ? lo : v > hi ? hi : v;
@@ -31,7 +31,7 @@ static void add_int16(VAR *v, const char *name, const float *x, int n)
 {
     short *d = add(v, name, 3, n, 1)->data;
     for (int i = 0; i < n; i++)
-        d[i] = (short)clamp(x[i], SHRT_MIN, SHRT_MAX);
+        d[i] = (short)round_within(x[i], SHRT_MIN, SHRT_MAX);
 }
 
 static void add_single(VAR *v, const char *name, double x)
@@ -43,7 +43,7 @@ static void add_int32(VAR *v, const char *name, const float *x, int n)
 {
     int *d = add(v, name, 2, n, 1)->data;
     for (int i = 0; i < n; i++)
-        d[i] = (int)clamp(x[i], INT_MIN, INT_MAX);
+        d[i] = (int)round_within(x[i], INT_MIN, INT_MAX);
 }
 
 void save_cal_nosoundcardwithdifference(float *st, float *rs, float *difs, double fs, double at,

@@ -55,8 +55,10 @@ int main(int argc, char **argv)
 
     /* the source file for calthl: npts and rate, then Ps and Zs of both sources, a bin a row */
     const char *base = strrchr(fn, '/') ? strrchr(fn, '/') + 1 : fn;
+    const char *dot = strrchr(base, '.');
+    int len = dot ? (int)(dot - base) : (int)strlen(base);
     char ths[1024];
-    snprintf(ths, sizeof ths, "%.*s.THS", (int)(strrchr(base, '.') ? strrchr(base, '.') - base : (long)strlen(base)), base);
+    snprintf(ths, sizeof ths, "%.*s.THS", len, base);
     FILE *fp = fopen(ths, "w");
     if (fp == NULL) {
         perror(ths);
