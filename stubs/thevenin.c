@@ -75,7 +75,10 @@ float complex ratio(float complex x, float complex y)
     return cabsf(y) < 1e-20f ? x / 1e-20f : x / y;
 }
 
-/* P = FFT(cal<index>) x scale / FFT(stim), or NULL when the file lacks that recording */
+/*
+ * P = FFT(cal<index>) x scale / (FFT(stim) / 32767), in Pa/V: stim is saved at a peak of 32767,
+ * the 16-bit full scale, taken as 1 V. NULL when the file lacks that recording.
+ */
 float complex *response(const calfile *cf, int index)
 {
     char name[16];
@@ -87,7 +90,7 @@ float complex *response(const calfile *cf, int index)
     }
     float complex *p = spectrum(cal, cf->npts);
     for (int k = 0; k < cf->npts; k++)
-        p[k] = ratio(p[k] * (float)cf->scale, cf->stim[k]);
+        p[k] = ratio(p[k] * (float)cf->scale, cf->stim[k] / 32767.0f);
     return p;
 }
 
