@@ -1311,7 +1311,7 @@ namespace CREFL2
             bool crefl_file = false;
 
             openFD.FileName = "";
-            openFD.Filter = "PRB|*.prb|PRBX|*.prbx|CAL|*.cal|CALX|*.calx";
+            openFD.Filter = "PRB|*.prb;*.PRB|PRBX|*.prbx;*.PRBX|CAL|*.cal;*.CAL|CALX|*.calx;*.CALX";
             if (openFD.ShowDialog() == DialogResult.Cancel) {
                 MessageBox.Show("Operation Cancelled");
                 return;
