@@ -19,7 +19,7 @@ run: build
 	else xvfb-run -a mono ../002_CREFL2/bin/Debug/net48/CREFL2.exe; fi
 
 install-stepper:
-	$(MAKE) -C stubs
+	$(MAKE) -C stubs bin/StepperSigpro.exe
 	mkdir -p "$(STEPPER)"
 	cp stubs/bin/StepperSigpro.exe "$(STEPPER)/StepperSigpro.exe"
 
