@@ -46,7 +46,7 @@ namespace CREFL2.Tests
                 AssertThevenins(Path.Combine(dir, f), 513);
             Assert.Equal(new[] { "26A01C00.THS" }, Directory.GetFiles(dir, "*THS").Select(Path.GetFileName));
             // source 1 records at gains 2, 4 and 6 (x 100 counts, x scale Pa a count) of stim, whose
-            // peak of 32767 is 1 V: Ps is their mean in Pa/V, above the -100 dB that GetMin skips
+            // full scale of 32767 is 1 V: Ps is their mean in Pa/V, above the -100 dB that GetMin skips
             double[] level = ReflectanceUtilities.GetThevenins(Path.Combine(dir, "ps01.txt"))[1];
             Assert.All(level.Skip(1), v => Assert.Equal(20 * Math.Log10(4 * 100 * 1.5e-8 * 32767), v, 1));
 
