@@ -54,6 +54,10 @@ namespace CREFL2.Tests
             Assert.Contains("26A01P00.CALX", output);
             foreach (string f in new[] { "pl01.txt", "pl02.txt", "zl01.txt", "zl02.txt" })
                 AssertThevenins(Path.Combine(dir, f), 513);
+
+            // a file cut short before its first row gives empty columns, not an exception
+            File.WriteAllText(Path.Combine(dir, "pl03.txt"), "f dB deg\n");
+            Assert.All(ReflectanceUtilities.GetThevenins(Path.Combine(dir, "pl03.txt")), Assert.Empty);
         }
 
         [Fact]

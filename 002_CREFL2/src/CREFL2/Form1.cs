@@ -63,8 +63,8 @@ namespace CREFL2
         private double[][] z01 = new double[3][];
         private double[][] z02 = new double[3][];
         /// <summary>
-        /// One value per sweep-set attempt, written to the DAT log. Cleared only when Run is
-        /// pressed.
+        /// One value per sweep-set attempt, written to the DAT log. Cleared when Run or a
+        /// calibration starts.
         /// </summary>
         private List<float> SweepDiff = new List<float>();
         private List<float> SweepSNR = new List<float>();
@@ -117,7 +117,7 @@ namespace CREFL2
 
  
 
-            s = new Audio.SoundCard();
+            if (s == null) s = new Audio.SoundCard();
             // The device index must be in Parameters before UpdateStimulus opens the card with
             // intSoundCard.
             int j = s.ASIOdevice(s);
@@ -162,12 +162,15 @@ namespace CREFL2
 
             Form LSTDB = new FileListDB(directory, "*LST", @"Select LST file...");
             LSTDB.ShowDialog();
+            LSTDB.Dispose();
             string filename = FileListDB.filename;
             // Cancelling the list leaves lst and bLST unchanged.
             if (filename == null) return;
             string lstfile = Path.Combine(directory, filename);
 
             lst = ReflectanceUtilities.toLST(lstfile);
+            // Rows whose stimulus is missing from StimShortNames are left out.
+            lst.RemoveAll(l => Array.IndexOf(Parameters.Instance.StimShortNames, l.stmfn) < 0);
             if (lst.Count > 0) {
                 bLST = true;
                 // Only entry 0 is applied now. AcceptAndContinue applies the others as each pair
@@ -176,8 +179,6 @@ namespace CREFL2
                 Parameters.Instance.Sweeps = lst[0].reps;
                 Parameters.Instance.SweepSets = lst[0].sets;
                 Parameters.Instance.StimShortName = lst[0].stmfn;
-                // A name missing from StimShortNames gives -1, which UpdateStimName cannot index,
-                // so every stmfn must be listed there.
                 Parameters.Instance.StimInt = Array.IndexOf(Parameters.Instance.StimShortNames, lst[0].stmfn);
                 UpdateStimName(Parameters.Instance.StimInt);
                 UpdateStimulus();
@@ -228,10 +229,10 @@ namespace CREFL2
 
 
             // OPEN A SOUND CARD
-            s = new Audio.SoundCard();
+            if (s == null) s = new Audio.SoundCard();
             // The card is opened only if it is closed, which is how it reopens after ClearAll
-            // closed it.
-            if (!s.Open) s.OpenSoundCard(Parameters.Instance.SampleRate, Parameters.Instance.intSoundCard);
+            // closed it, or if Options chose another device.
+            if (!s.Open || s.nDevice != Parameters.Instance.intSoundCard) s.OpenSoundCard(Parameters.Instance.SampleRate, Parameters.Instance.intSoundCard);
             string soundT = "I/O device: " + s.name;
             lblSoundCard.Text = soundT;
 
@@ -341,6 +342,8 @@ namespace CREFL2
         private void RunCalibration()
         {
 
+            SweepDiff.Clear();
+            SweepSNR.Clear();
             dgSweepSummary.Rows.Clear();
             bCheckFit = false;
             bLST = false;
@@ -418,7 +421,12 @@ namespace CREFL2
 
             // Also checked before every later run of the session, since AcceptAndContinue
             // re-enters here.
-            if (!ValidateFields()) return;
+            if (!ValidateFields()) {
+                btnCalibrate.Enabled = true;
+                btnCheckFit.Enabled = true;
+                menuStrip1.Enabled = true;
+                return;
+            }
 
             if (ReflectanceRun.Count >= par.TotalRuns) {
                 //when all of the reflectance runs have been completed
@@ -494,8 +502,7 @@ namespace CREFL2
                 bool isRejected;
 
                 // A rejected sweep set is measured again under the same index i, so RepeatCycle
-                // counts accepted sets only. The loop ends only on acceptance; bStop is not
-                // checked inside it.
+                // counts accepted sets only. The loop ends on acceptance or on Stop.
                 do
                 {
                     inArr = null;
@@ -528,7 +535,7 @@ namespace CREFL2
                     // accepted set.
                     ProgressChanged(i);
 
-                } while (isRejected);
+                } while (isRejected && !bStop);
             }
             WorkCompleted();
         }
@@ -926,7 +933,7 @@ namespace CREFL2
             string[] CALfn = new string[ReflectanceRun.Count / 2];
 
             for (int m = 0; m < ReflectanceRun.Count / 2; m++) {
-                double sweeps = Parameters.Instance.Sweeps;
+                double sweeps = lst[m].reps;
                 // The divisor is 2 * sweeps times 8388607 (2^23 - 1, the largest 24-bit signed
                 // value) times mpsn. With 16 sweeps that is 268435424 * mpsn.
                 sampln = 1 / ((2.0 * sweeps) * (Math.Pow(2, 23.0) - 1) * k);
@@ -1403,6 +1410,7 @@ namespace CREFL2
             // blocking the child process.
             string output = process.StandardOutput.ReadToEnd();
             process.WaitForExit();
+            process.Dispose();
 
             p01 = ReflectanceUtilities.GetThevenins("ps01.txt");
             p02 = ReflectanceUtilities.GetThevenins("ps02.txt");
@@ -1440,6 +1448,7 @@ namespace CREFL2
                 process.Start(); // start the process
                 string output = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
+                process.Dispose();
 
                 p01 = ReflectanceUtilities.GetThevenins("pl01.txt");
                 p02 = ReflectanceUtilities.GetThevenins("pl02.txt");

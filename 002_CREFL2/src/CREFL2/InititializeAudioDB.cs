@@ -73,6 +73,7 @@ namespace CREFL2
                     MessageBox.Show(ex.Message);
                 }
             }
+            p.Dispose();
 
             // The label already holds the full log when the form appears. The reboot warning shows
             // only after the form closes.

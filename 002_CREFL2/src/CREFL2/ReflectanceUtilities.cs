@@ -237,13 +237,12 @@ namespace CREFL2
         /// </summary>
         public static double[][] GetThevenins(string filename)
         {
-            // On a read failure the list comes back empty, so Count - 2 turns negative and the
-            // array allocation throws.
+            // On a read failure, or a file of fewer than three lines, the columns come back empty.
             List<string> original = ReadFile(filename, true);
             double[][] CompMatrix = new double[3][];
 
             for (int i = 0; i < 3; i++)
-                CompMatrix[i] = new double[original.Count-2];
+                CompMatrix[i] = new double[Math.Max(0, original.Count-2)];
 
             for(int i = 2; i < original.Count; i++)
             {
