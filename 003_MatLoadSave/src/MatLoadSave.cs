@@ -215,6 +215,7 @@ namespace MatLoadSave
                                 break;
                             default:
                                 MessageBox.Show("Invalid format" + prbvar[i].name);
+                                prbdata.Add(null);
                                 break;
                         }
                         break;
@@ -287,7 +288,7 @@ namespace MatLoadSave
                         break;                      
                     case "stimfn":
                     case "stmfn":
-                        byte[] data = MatSave.ConvertToByteArray(cvar.stmfn);
+                        double[] data = cvar.stmfn.Select(c => (double)c).ToArray();
                         Marshal.Copy(data, 0, orig[i].data, Math.Min(cvar.stmfn.Length, Math.Max(0, orig[i].rows * orig[i].cols)));
                         break;
                     case "stim":
@@ -405,13 +406,29 @@ namespace MatLoadSave
             {
                 if(_OriginalVar==null)
                 {
-                    int length = 18 + this.cal.GetLength(0);
+                    List<string> names = GetProperties();
+                    int length = names.Count;
                     IntPtr origPtr = MatSave.sp_var_alloc(length);
                  
                     
                     _OriginalVar = new MatSave.VAR[length];
                     
-                    _OriginalVar[0] = (MatSave.VAR)Marshal.PtrToStructure(origPtr, typeof(MatSave.VAR));
+                    // Each variable gets the precision that GetArrayOfStruct reads: int16 counts
+                    // and stim, single values, the name as doubles, int32 cal and dif columns.
+                    int[] bytes = { 8, 4, 4, 2 };
+                    string[] counts = { "EMAV_CAL", "npts", "reps", "ncav", "nsrc", "nadc", "sets" };
+                    for (int i = 0; i < length; i++)
+                    {
+                        _OriginalVar[i] = (MatSave.VAR)Marshal.PtrToStructure(new IntPtr(origPtr.ToInt64() + i * Marshal.SizeOf(typeof(MatSave.VAR))), typeof(MatSave.VAR));
+                        string name = names[i];
+                        _OriginalVar[i].name = name;
+                        _OriginalVar[i].rows = name == "stim" ? stim.Length : name.StartsWith("cal") ? cal[0].Length : name.StartsWith("dif") ? dif[0].Length : 1;
+                        _OriginalVar[i].cols = name == "stimfn" ? stmfn.Length : 1;
+                        _OriginalVar[i].dtyp = (byte)(name == "stimfn" ? 0 : name.StartsWith("cal") || name.StartsWith("dif") ? 2 : name == "stim" || counts.Contains(name) ? 3 : 1);
+                        _OriginalVar[i].text = (byte)(name == "stimfn" ? 1 : 0);
+                        _OriginalVar[i].data = Marshal.AllocHGlobal(_OriginalVar[i].rows * _OriginalVar[i].cols * bytes[_OriginalVar[i].dtyp]);
+                    }
+                    _OriginalVar[length - 1].last = 1;
 
                     return _OriginalVar;
                 }

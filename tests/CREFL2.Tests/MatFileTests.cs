@@ -81,6 +81,7 @@ namespace CREFL2.Tests
 
             dat.attn = 40;
             dat.sets = 3;
+            dat.stmfn = "~bbn";
             dat.cal[3][0] = 123;
             MatLoadSave.MatLoadSave.SavePRBVariable(Path.Combine(dir, "26A01C01.PRBX"), dat);
             csVAR back = MatLoadSave.MatLoadSave.LoadPRBVariable(Path.Combine(dir, "26A01C01.PRBX"));
@@ -89,8 +90,18 @@ namespace CREFL2.Tests
             Assert.Equal(3, back.sets);
             Assert.Equal(123, back.cal[3][0]);
             Assert.Equal(dat.cal[0], back.cal[0]);
-            Assert.Equal("~lsw", back.stmfn);
+            Assert.Equal("~bbn", back.stmfn);
             Assert.Equal(2, back.ncav);
+
+            // a calibration built here, not loaded, is saved whole
+            csVAR built = Calibration(1, 64, "mln");
+            MatLoadSave.MatLoadSave.SavePRBVariable(Path.Combine(dir, "26A01C02.PRBX"), built);
+            back = MatLoadSave.MatLoadSave.LoadPRBVariable(Path.Combine(dir, "26A01C02.PRBX"));
+            Assert.Equal(built.GetProperties(), back.OriginalVar.Select(v => v.name));
+            Assert.Equal(new object[] { 64.0, 8.0, 2.0, 30.0, 48000.0, "mln" }, new object[] { back.npts, back.reps, back.sets, back.attn, back.rate, back.stmfn });
+            Assert.Equal(built.stim, back.stim);
+            Assert.Equal(built.cal[1].Select(v => (double)(int)v), back.cal[1]);
+            Assert.Equal(built.dif[1].Select(v => (double)(int)v), back.dif[1]);
         }
     }
 }
