@@ -70,7 +70,7 @@ namespace Audio {
 		/// <summary>
 		/// Type selects the shape: "lowpass", "hipass", "bandpass" or "bandstop", in any case. Rise
 		/// and Fall are fade times in milliseconds. It returns false with ms null when shaping
-		/// reports a nonzero code or anything throws.
+		/// reports a nonzero code or anything but the debug file throws.
 		/// </summary>
 		public unsafe static bool GenerateFilteredNoise(out MemoryStream ms, int nMilliSeconds, string Type, int nPole1, int nPole2, int Rise, int Fall) {
 			int nSamples;
@@ -85,7 +85,7 @@ namespace Audio {
 			int nEdgeLow, nEdgeHigh;
 			float[] FFTx, freqsBuffer;
 			int rCode;
-			FileStream fp;
+			FileStream fp = null;
 			StreamWriter os;
 			int n;
 			BinaryWriter w;
@@ -199,17 +199,17 @@ namespace Audio {
 				// buffer is no longer used.
 				noise = FFTx;       // swap synthesised sample in FFTX to noise signal
 
-				fp = new FileStream(@"C:\sigpro.dat", FileMode.Create);
-				os = new StreamWriter(fp);
 				try {
+					fp = new FileStream(@"C:\sigpro.dat", FileMode.Create);
+					os = new StreamWriter(fp);
 					for (n = 0; n < nSamples; n++) {
 						os.WriteLine("{0}", noise[n]);
 						os.Flush();
 					}
 					fp.Close();
 				} catch (Exception x) {
-					ms = null;
-					return false;
+					// The debug file is optional: without it the noise is still made.
+					if (fp != null) fp.Close();
 				}
 
 				// Set to 1 so the scaling below applies the envelope and SCALE_32BIT only, with no
@@ -244,7 +244,7 @@ namespace Audio {
 						denv = 1.0;
 					}
 
-					noiseRaw = (int)(denv * noise[n] / noiseMax * SCALE_32BIT);
+					noiseRaw = (int)(Math.Max(-1.0, Math.Min(1.0, denv * noise[n] / noiseMax)) * SCALE_32BIT);
 
 					// write the 4-byte sample to both channels
 					w.Write(noiseRaw);
@@ -286,7 +286,7 @@ namespace Audio {
 			float[] freqsBuffer, FFTx;
 			int rCode;
 
-			FileStream fp;
+			FileStream fp = null;
 			StreamWriter os;
 			float[] atten, freqs;
 			int n;
@@ -362,13 +362,18 @@ namespace Audio {
 				}
 
 				// ================    save to file for debug
-				fp = new FileStream(@"C:\sigpro.dat", FileMode.Create);
-				os = new StreamWriter(fp);
-				for (n = 0; n < noise.Length; n++) {
-					os.WriteLine("{0}", noise[n]);
-					os.Flush();
+				try {
+					fp = new FileStream(@"C:\sigpro.dat", FileMode.Create);
+					os = new StreamWriter(fp);
+					for (n = 0; n < noise.Length; n++) {
+						os.WriteLine("{0}", noise[n]);
+						os.Flush();
+					}
+					fp.Close();
+				} catch (Exception) {
+					// The debug file is optional: without it the noise is still made.
+					if (fp != null) fp.Close();
 				}
-				fp.Close();
 
 				// ================     end of debug
 
@@ -406,10 +411,10 @@ namespace Audio {
 				ms = new MemoryStream(nTotalSamples * 4 * 2);
 				w = new BinaryWriter(ms);
 				nWord = 0;
-				// No per-sample normalisation happens here. The shaped output is scaled as is, so
-				// values outside +/-1 do not fit the int range in the cast.
+				// No per-sample normalisation happens here. The shaped output is scaled as is, and
+				// values outside +/-1 are held at full scale.
 				for (k = 0; k < nTotalSamples; k++) {
-					nWord = (int)(noise[k] * SCALE_32BIT);
+					nWord = (int)(Math.Max(-1.0, Math.Min(1.0, noise[k])) * SCALE_32BIT);
 
 					// write the 4-byte sample to both channels
 					w.Write(nWord);
@@ -465,7 +470,8 @@ namespace Audio {
 
 		/// <summary>
 		/// Filters OrigArr into a new array and leaves OrigArr unmodified. With no filter type or
-		/// "NONE" it returns a plain copy, and an empty OrigArr makes &amp;OrigArr[0] throw.
+		/// "NONE" it returns a plain copy, a type other than Butterworth or Bessel throws
+		/// ArgumentException, and an empty OrigArr makes &amp;OrigArr[0] throw.
 		/// </summary>
 		public unsafe static float[] ApplyFilter(int PassBandLow, int PassBandHigh, float[] OrigArr, string filtertype) {
 			float[] rVal = new float[OrigArr.Length];
@@ -474,6 +480,9 @@ namespace Audio {
 				OrigArr.CopyTo(rVal, 0);
 				return rVal;
 			}
+
+			if (!filtertype.Equals("Butterworth", StringComparison.InvariantCultureIgnoreCase) && !filtertype.Equals("Bessel", StringComparison.InvariantCultureIgnoreCase))
+				throw new ArgumentException("Unknown filter type: " + filtertype);
 
 			// Fourth-order filter, so a and b each hold N + 1 = 5 coefficients.
 			int N = 4;
@@ -492,7 +501,11 @@ namespace Audio {
 				fixed (float* pcf = &cf[0])
 				fixed (float* pOrigArr = &OrigArr[0])
 				fixed (float* ptemp = &temp[0]) {
-					sp_butter(pB, pA, N, pcf, 0);
+					if (filtertype.Equals("Butterworth", StringComparison.InvariantCultureIgnoreCase)) {
+						sp_butter(pB, pA, N, pcf, 0);
+					} else if (filtertype.Equals("Bessel", StringComparison.InvariantCultureIgnoreCase)) {
+						sp_bessel(pB, pA, N, pcf, 0);
+					}
 					lp = sp_filter(pB, N + 1, pA, N + 1, pOrigArr, ptemp, OrigArr.Length);
 				}
 				// A negative return from sp_filter leaves the earlier contents of rVal in place,
@@ -502,20 +515,19 @@ namespace Audio {
 				}
 			}
 
-			// This stage also filters OrigArr, not the first stage's output. When both bands are
-			// positive, a successful second stage replaces the first result.
+			// When both bands are positive, this stage filters the first stage's output, so both
+			// edges apply.
 			if (PassBandHigh > 0) {
 				int lp = -1;
+				float[] input = PassBandLow > 0 ? rVal : OrigArr;
 				float[] cf = {
 												 (float)PassBandHigh / (float)16000
 											 };
 				fixed (float* pA = &a[0])
 				fixed (float* pB = &b[0])
 				fixed (float* pcf = &cf[0])
-				fixed (float* pOrigArr = &OrigArr[0])
+				fixed (float* pOrigArr = &input[0])
 				fixed (float* ptemp = &temp[0]) {
-					// Any type other than Butterworth or Bessel designs nothing here, so sp_filter
-					// runs on whatever coefficients a and b already hold.
 					if (filtertype.Equals("Butterworth", StringComparison.InvariantCultureIgnoreCase)) {
 						sp_butter(pB, pA, N, pcf, 1);
 					} else if (filtertype.Equals("Bessel", StringComparison.InvariantCultureIgnoreCase)) {

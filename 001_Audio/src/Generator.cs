@@ -35,9 +35,10 @@ namespace Audio
         {
      
             ms = new MemoryStream();
+            FileStream fs = null;
             try
             {
-                FileStream fs = new FileStream(Path, FileMode.Open, FileAccess.Read, FileShare.None);
+                fs = new FileStream(Path, FileMode.Open, FileAccess.Read, FileShare.None);
                 BinaryReader fp = new BinaryReader(fs);
                 if (fp == null)
                 {
@@ -71,6 +72,7 @@ namespace Audio
             }
             catch (Exception ex)
             {
+                if (fs != null) fs.Close();
                 MessageBox.Show("Unable to access wave file: " + Path + "  " + ex.Message);
                 return false;
             } 
@@ -91,11 +93,11 @@ namespace Audio
                 {
                     nL = rdr.ReadInt16();
                     iL = Convert16To32(nL);
-                    // Each source sample is written SampleRate / nSamplesPerSec times, counting up
-                    // while j is below that ratio. At 44100 from 22050 each sample is written
-                    // twice; at 44100 from 32000 (ratio 1.378) it is written twice as well. A
-                    // source rate above SampleRate writes it once.
-                    for (long j = 0; j < SampleRate / wfmt.nSamplesPerSec; j++)
+                    // Source sample k fills output samples k * ratio up to (k + 1) * ratio, ratio
+                    // being SampleRate / nSamplesPerSec. At 44100 from 22050 each sample is written
+                    // twice; at 44100 from 32000 (ratio 1.378) once or twice, keeping the
+                    // duration. A source rate above SampleRate drops some samples.
+                    for (long j = (long)(i / 2 * SampleRate / wfmt.nSamplesPerSec); j < (long)((i / 2 + 1) * SampleRate / wfmt.nSamplesPerSec); j++)
                     {
                         if (oEar == Ears.Left || oEar == Ears.Both)
                         {
@@ -125,7 +127,7 @@ namespace Audio
                     nR = rdr.ReadInt16();
                     iR = Convert16To32(nR);
                     {
-                        for (long j = 0; j < SampleRate / wfmt.nSamplesPerSec; j++)
+                        for (long j = (long)(i / 4 * SampleRate / wfmt.nSamplesPerSec); j < (long)((i / 4 + 1) * SampleRate / wfmt.nSamplesPerSec); j++)
                         {
                             if (oEar == Ears.Left || oEar == Ears.Both)
                             {
@@ -270,7 +272,10 @@ namespace Audio
                 ms.Write(rms.ToArray(), 0, (int)rms.Length);
             }
             catch (Exception)
-            { }
+            {
+                // WaveFile reports the error and returns false.
+                throw;
+            }
         }
 
         private void Read32(Wave.WAVEFORMATEX wfmt, BinaryReader rdr,MemoryStream ms)
@@ -290,9 +295,8 @@ namespace Audio
                         {
                             fL = rdr.ReadSingle();
                             // Format tag 3 is IEEE float; samples in -1..1 are scaled to full
-                            // 32-bit range. Float rounding of Max32 gives 2^31, so exactly 1.0
-                            // does not fit an int.
-                            iL = (int)((float)Max32 * fL);
+                            // 32-bit range, in double so that exactly 1.0 gives Max32.
+                            iL = (int)((double)Max32 * fL);
                         }
                         else
                         {
@@ -311,7 +315,7 @@ namespace Audio
                         if (wfmt.wFormatTag == 3)
                         {
                             fL = rdr.ReadSingle();
-                            iL = (int)(((float)Max32) * fL);
+                            iL = (int)(((double)Max32) * fL);
                         }
                         else
                         {
@@ -328,7 +332,7 @@ namespace Audio
                         if (wfmt.wFormatTag == 3)
                         {
                             fR = rdr.ReadSingle();
-                            iR = (int)(((float)Max32) * fR);
+                            iR = (int)(((double)Max32) * fR);
                         }
                         else
                         {
@@ -348,7 +352,10 @@ namespace Audio
                 ms.Write(rms.ToArray(), 0, (int)rms.Length);
             }
             catch (Exception)
-            { }
+            {
+                // WaveFile reports the error and returns false.
+                throw;
+            }
         }
 
         public bool WriteWaveFile(System.IO.FileInfo f, MemoryStream msLeft, MemoryStream msRight, int Bits)
@@ -443,9 +450,8 @@ namespace Audio
             {
                 int iLeft, iRight;
                 float fLeft, fRight;
-                // One frame fewer than the left stream holds is written, so the data written is 8
-                // bytes shorter than the size in the header.
-                int n = (int)(msLeft.Length / 4 - 1);
+                // Every frame is written, as many bytes as the size in the header.
+                int n = (int)(msLeft.Length / 4);
                 for (int i = 0; i < n; i++)
                 {
                     iLeft = rleft.ReadInt32();
@@ -527,9 +533,8 @@ namespace Audio
 
             {
                 int iLeft, iRight;
-                // Samples per channel minus one; the three bytes written after the loop take the
-                // place of the missing frame.
-                int n = (int)(msLeft.Length / 4 - 1);
+                // Samples per channel; the last sample's stale top byte is cut off after the loop.
+                int n = (int)(msLeft.Length / 4);
                 for (int i = 0; i < n; i++)
                 {
                     iLeft = rleft.ReadInt32();
@@ -547,9 +552,7 @@ namespace Audio
                     hFile.Position -= 1;
                 }
             }
-            // Writes one zero byte for the last sample's overwritten-away top byte, then two more.
-            wtr.Write('\0');    // dummy for last 8 bits
-            wtr.Write((short)0);
+            hFile.SetLength(hFile.Position);
             hFile.Flush();
             hFile.Close();
             msLeft.Seek(0, SeekOrigin.Begin);
@@ -744,7 +747,7 @@ namespace Audio
 
         /// <summary>
         /// Scales in place so the largest absolute sample equals Level, and returns the same array.
-        /// An all-zero array leaves dmax at 0 and gives NaN for the factor.
+        /// An all-zero array stays zero.
         /// </summary>
         public int[] SetPeakLevel(int[] arr, int Level )
         {
@@ -763,7 +766,7 @@ namespace Audio
             }  // for
 
 
-            double atn = (double)Level / (double)dmax;
+            double atn = dmax == 0 ? 0 : (double)Level / (double)dmax;
             for (int i = 0; i < arr.Length; i++) arr[i] = (int)((double)arr[i] * atn);
             return arr;
  
@@ -939,9 +942,9 @@ namespace Audio
             double arg;
             float cs;
 
-            // toneDuration is in milliseconds: 40 ms at 48000 Hz gives 1920 samples. winLen must
-            // not exceed nPts.
-            winLen =  (int)Math.Round(toneDuration * sampRate / 1000.0);
+            // toneDuration is in milliseconds: 40 ms at 48000 Hz gives 1920 samples, or nPts when
+            // fewer.
+            winLen =  Math.Min(nPts, (int)Math.Round(toneDuration * sampRate / 1000.0));
             // create window
             fixed (float* ptr = &xf[0])
             {

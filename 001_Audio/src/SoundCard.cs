@@ -68,7 +68,7 @@ namespace Audio
 				//Sum audible segments together
 				for (int i = 0; i < nSamples; i++)
 				{
-					for (int j = 0; j < nSegments; j++)
+					for (int j = 1; j < nSegments; j++)
 					{
 						// The sum goes into the first nSamples values of msIn, so CheckResponse
 						// only has to search that front part.
@@ -80,9 +80,10 @@ namespace Audio
 				loopArr[loop] = CheckResponse(msIn, nSamples);
 			}
             double[] ret = GetSD(loopArr);
-			// Samples become milliseconds: a mean of 441 samples at 44100 Hz gives 441 / 44.1 = 10
-			// ms. Only the mean is converted; ret[1] stays in samples.
-			ret[0] = ret[0] / ((double)samprate / 1000);
+			// Samples become milliseconds at the rate the device reports: a mean of 441 samples at
+			// 44100 Hz gives 441 / 44.1 = 10 ms. The deviation is converted the same way.
+			ret[0] = ret[0] / (SampleRate / 1000);
+			ret[1] = ret[1] / (SampleRate / 1000);
             return ret;
         }
 
@@ -274,6 +275,7 @@ namespace Audio
                 iRet = ARSC.ar_set_fmt(nDevice, intAry);
                 if (iRet != 0)
                 {
+                    ARSC.ar_io_close(nDevice);
                     throw new ARSC.ARSCException("Error on Set Format", null);
                 }
                 

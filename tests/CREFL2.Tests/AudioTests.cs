@@ -42,6 +42,19 @@ namespace CREFL2.Tests
             Assert.True(new Generator().WaveFile(file, out ms));
 
             Assert.Equal(new[] { Generator.Max32, 0, 0, -1073774592 }, Ints(ms));
+
+            // 320 samples at 32000 Hz last 441 samples at 44100 Hz, in each ear
+            file = Path.Combine(Path.GetDirectoryName(file), "mono32k.wav");
+            using (var w = new BinaryWriter(File.Create(file)))
+            {
+                w.Write("RIFF".ToCharArray()); w.Write(0); w.Write("WAVE".ToCharArray());
+                w.Write("fmt ".ToCharArray()); w.Write(16);
+                w.Write((ushort)1); w.Write((ushort)1); w.Write(32000); w.Write(32000 * 2);
+                w.Write((ushort)2); w.Write((ushort)16);
+                w.Write("data".ToCharArray()); w.Write(640); w.Write(new byte[640]);
+            }
+            Assert.True(new Generator().WaveFile(file, out ms));
+            Assert.Equal(2 * 441, Ints(ms).Length);
         }
 
         [Fact]
@@ -49,21 +62,23 @@ namespace CREFL2.Tests
         {
             string dir = TempFolder.Create();
             var g = new Generator(44100);
-            int[] left = { 0, 1 << 30, -(1 << 30), 1 << 20, 0 };
+            int[] left = { Generator.Max32, 1 << 30, -(1 << 30), 1 << 20, 0 };
             int[] right = { 1 << 29, 0, -(1 << 29), 0, 0 };
             MemoryStream ms;
 
-            // The writers drop the last frame, and WaveFile gives the left channel, then the right.
+            // The writers write every frame, WaveFile drops the last stereo frame and gives the left
+            // channel, then the right.
             foreach (int bits in new[] { 24, 32 })
             {
                 string file = Path.Combine(dir, "s" + bits + ".wav");
                 Assert.True(g.WriteWaveFile(new FileInfo(file), Stream(left), Stream(right), bits));
+                Assert.Equal(44 + 5 * 2 * bits / 8, new FileInfo(file).Length);
                 Assert.True(g.WaveFile(file, out ms));
                 int[] x = Ints(ms);
                 Assert.Equal(8, x.Length);
                 for (int i = 0; i < 4; i++)
                 {
-                    Assert.InRange(x[i] - left[i], -512, 512);
+                    Assert.InRange((long)x[i] - left[i], -512, 512);
                     Assert.InRange(x[4 + i] - right[i], -512, 512);
                 }
             }
@@ -74,7 +89,7 @@ namespace CREFL2.Tests
             Assert.Equal(8, m.Length);
             for (int i = 0; i < 4; i++)
             {
-                Assert.InRange(m[i] - left[i], -512, 512);
+                Assert.InRange((long)m[i] - left[i], -512, 512);
                 Assert.Equal(m[i], m[4 + i]);
             }
         }
@@ -98,6 +113,7 @@ namespace CREFL2.Tests
             int[] burst = g.GetStimulus(3, 8192);
             Assert.InRange(burst.Max(v => Math.Abs(v)), 9000, 10000);
             Assert.All(burst.Skip(1920), v => Assert.Equal(0, v));
+            Assert.Equal(1024, g.GetStimulus(3, 1024).Length);
             Assert.Equal(0, g.GetStimulus(4, 16).Max());
         }
 
@@ -129,6 +145,20 @@ namespace CREFL2.Tests
 
             Assert.True(SigPro.GeneratePulsedNoise(out ms, 100, 50, 1000, 4000, 5, 5));
             Assert.Equal((4410 * 3 + 2205 * 2) * 2, Ints(ms).Length);
+
+            // the debug file C:\sigpro.dat (a name in the working folder here) is optional
+            string cwd = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(TempFolder.Create());
+            try
+            {
+                Directory.CreateDirectory(@"C:\sigpro.dat");
+                Assert.True(SigPro.GeneratePulsedNoise(out ms, 100, 50, 1000, 4000, 5, 5));
+                Assert.True(SigPro.GenerateFilteredNoise(out ms, 100, "lowpass", 2000, 0, 10, 10));
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(cwd);
+            }
         }
 
         [Fact]
@@ -171,6 +201,12 @@ namespace CREFL2.Tests
             Assert.True(mb[high] < mx[high] / 10);
             Assert.True(mh[low] < mx[low] / 100);
             Assert.InRange(mh[high] / mx[high], 0.9, 1.1);
+
+            // both edges together cut both tones; the low edge takes the type too
+            float[] band = ReflectanceUtilities.GetFFT(SigPro.ApplyFilter(2000, 6000, x, "Butterworth"));
+            Assert.True(band[low] < mx[low] / 10 && band[high] < mx[high] / 10);
+            Assert.NotEqual(h, SigPro.ApplyFilter(4000, 0, x, "Bessel"));
+            Assert.Throws<ArgumentException>(() => SigPro.ApplyFilter(0, 4000, x, "Butterwort"));
 
             float[] copy = SigPro.ApplyFilter(0, 4000, x, "NONE");
             Assert.Equal(x, copy);
