@@ -417,9 +417,10 @@ namespace MatLoadSave
                     // and stim, single values, the name as doubles, int32 cal and dif columns.
                     int[] bytes = { 8, 4, 4, 2 };
                     string[] counts = { "EMAV_CAL", "npts", "reps", "ncav", "nsrc", "nadc", "sets" };
+                    int nextOffset = Marshal.SizeOf(typeof(MatSave.VAR));
                     for (int i = 0; i < length; i++)
                     {
-                        _OriginalVar[i] = (MatSave.VAR)Marshal.PtrToStructure(new IntPtr(origPtr.ToInt64() + i * Marshal.SizeOf(typeof(MatSave.VAR))), typeof(MatSave.VAR));
+                        _OriginalVar[i] = (MatSave.VAR)Marshal.PtrToStructure(new IntPtr(origPtr.ToInt64() + i * nextOffset), typeof(MatSave.VAR));
                         string name = names[i];
                         _OriginalVar[i].name = name;
                         _OriginalVar[i].rows = name == "stim" ? stim.Length : name.StartsWith("cal") ? cal[0].Length : name.StartsWith("dif") ? dif[0].Length : 1;
