@@ -15,8 +15,8 @@ test: build
 
 run: build
 	mkdir -p run
-	cd run && if [ -n "$$DISPLAY" ]; then mono ../002_CREFL2/bin/Debug/net48/CREFL2.exe; \
-	else xvfb-run -a mono ../002_CREFL2/bin/Debug/net48/CREFL2.exe; fi
+	cd run && if [ -n "$$DISPLAY" ]; then mono ../CREFL2/bin/Debug/net48/CREFL2.exe; \
+	else xvfb-run -a mono ../CREFL2/bin/Debug/net48/CREFL2.exe; fi
 
 install-stepper:
 	$(MAKE) -C stubs bin/StepperSigpro.exe
