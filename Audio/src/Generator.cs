@@ -807,7 +807,7 @@ namespace Audio
             float[] xrf = new float[nFFT];
             float[] Sp = new float[nFFT];
             float[] SpCmplx = new float[nPts + 2];
-            float tpiovp = (float)(2.0f*Math.PI);
+            float twoPi = (float)(2.0f*Math.PI);
             float df;
             int idx1, idx2,i1,i2;
             float level1, levelN;
@@ -864,7 +864,7 @@ namespace Audio
                 i1 = i * 2;
                 i2 = i1 + 1;
                 // xrf values are turned into phase angles by multiplying by 2 pi.
-                df = tpiovp * xrf[i];
+                df = twoPi * xrf[i];
                 SpCmplx[i1] = Sp[i] * (float)Math.Cos((double)df);
                 SpCmplx[i2] = Sp[i] * (float)Math.Sin((double)df);
             }

@@ -140,16 +140,16 @@ namespace CREFL2
             DialogResult resultasio = MessageBox.Show("Would you like to initialize Audio Devices?", "CREFL2 Initialization", MessageBoxButtons.YesNo);
             if (resultasio == DialogResult.No) return;
 
+            var deviceIDs = new List<string>();
             var deviceNames = new List<string>();
-            var channelNames = new List<string>();
 
-            // Each device pattern pairs by position with the channel label added just before it.
-            channelNames.Add("SoundMAX Integrated Digital High Definition Audio:");
-            deviceNames.Add("HDAUDIO*");
-            channelNames.Add("Echo3G:");
-            deviceNames.Add(@"PCI\VEN_1057&DEV_3410&SUBSYS_0100ECC0&REV_01*");
+            // Each device ID pattern pairs by position with the device name added just before it.
+            deviceNames.Add("SoundMAX Integrated Digital High Definition Audio:");
+            deviceIDs.Add("HDAUDIO*");
+            deviceNames.Add("Echo3G:");
+            deviceIDs.Add(@"PCI\VEN_1057&DEV_3410&SUBSYS_0100ECC0&REV_01*");
 
-            new InititializeAudioDB(deviceNames, channelNames);
+            new InititializeAudioDB(deviceIDs, deviceNames);
         }
 
         //#####################################################################
@@ -1271,12 +1271,12 @@ namespace CREFL2
             Form CalibDB = new CalibrateDB();
             CalibDB.ShowDialog();
             cMethod = Convert.ToInt32(CalibrateDB.CalibMethod);
-            int wowow;
+            int windowsBits;
             // The x86 Program Files folder is taken as the sign of a 64-bit Windows install.
             if (Directory.Exists(@"C:\Program Files (x86)"))
-                wowow = 64;
+                windowsBits = 64;
             else
-                wowow = 32;
+                windowsBits = 32;
 
             //calibration method: 1 = Stepper; 2 = Tube; 0 = cancelled
             if (cMethod == 2) {
@@ -1289,9 +1289,9 @@ namespace CREFL2
                 // form.
                 lblInfo.Text = "Launching Stepper ...";
                 MessageBox.Show("Launching Stepper ...", "Calibrating using Stepper", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                if (wowow == 64)
+                if (windowsBits == 64)
                     Process.Start(@"C:\Program Files (x86)\QUAVOZA\ER10XStepper\StepperSigpro.exe");
-                else if (wowow == 32)
+                else if (windowsBits == 32)
                     Process.Start(@"C:\Program Files\QUAVOZA\ER10XStepper\StepperSigpro.exe");
                 else
                     MessageBox.Show("Could not locate software for ER10X Stepper!", "NO ER10X Stepper Software!",
@@ -1328,20 +1328,20 @@ namespace CREFL2
             curdir = Directory.GetCurrentDirectory();
 
 
-            string[] pred = filename.Split('\\', '/');
-            string fnamreplace = pred[(pred.Length - 1)];
+            string[] pathParts = filename.Split('\\', '/');
+            string fname = pathParts[pathParts.Length - 1];
 
-            direct = string.Join(Path.DirectorySeparatorChar.ToString(), pred, 0, pred.Length - 1);
+            direct = string.Join(Path.DirectorySeparatorChar.ToString(), pathParts, 0, pathParts.Length - 1);
 
             // Changes the working directory for the rest of the session. Later saves, the LST list
             // and the Thevenin text files all use the opened file's folder.
             Directory.SetCurrentDirectory(direct);
 
             // CALX and PRBX files also carry difference waveforms. The test is case-sensitive.
-            if (fnamreplace.Contains("CALX") || fnamreplace.Contains("PRBX")) { crefl_file = true; }
+            if (fname.Contains("CALX") || fname.Contains("PRBX")) { crefl_file = true; }
 
           // A bare name works only because the directory was just set.
-          dat = readFile(fnamreplace);
+          dat = readFile(fname);
 
             DrawGraphsLoaded(dat, crefl_file);
 
@@ -1355,26 +1355,26 @@ namespace CREFL2
             string filename;
             int IndexL;
 
-            bool thi = false;
+            bool thsSelected = false;
 
             // Expects a full path. The part before the last separator is passed as the folder for
             // the THS list.
-            string[] pred = DirectoryFilename.Split('\\', '/');
-            string fnamreplace = pred[(pred.Length - 1)];
+            string[] pathParts = DirectoryFilename.Split('\\', '/');
+            string fname = pathParts[pathParts.Length - 1];
 
-            direct = string.Join(Path.DirectorySeparatorChar.ToString(), pred, 0, pred.Length - 1);
+            direct = string.Join(Path.DirectorySeparatorChar.ToString(), pathParts, 0, pathParts.Length - 1);
 
             // "PRB" also matches "PRBX", and the match is case-sensitive. Other names go to
             // TheveninLoad, which asks for a THS file.
-            IndexL = fnamreplace.IndexOf("PRB");
+            IndexL = fname.IndexOf("PRB");
             if (IndexL != -1) {
-                TheveninSource(direct, fnamreplace);
+                TheveninSource(direct, fname);
                 DrawGraphsThevenins(p01, p02, z01, z02);
                 tabControl1.SelectTab("tabThevenins");
             }
             else {
-                thi = TheveninLoad(direct, fnamreplace);
-                if (thi) {
+                thsSelected = TheveninLoad(direct, fname);
+                if (thsSelected) {
                     DrawGraphsThevenins(p01, p02, z01, z02);
                     tabControl1.SelectTab("tabThevenins");
                 }
@@ -1430,10 +1430,10 @@ namespace CREFL2
             string arg1;
             string thsfn;
 
-            Form THS_Load_Thvnns_Dlg = new FileListDB(dir, "*THS", @"Select a THS file...");
-            THS_Load_Thvnns_Dlg.ShowDialog();
+            Form THSDB = new FileListDB(dir, "*THS", @"Select a THS file...");
+            THSDB.ShowDialog();
             thsfn = FileListDB.filename;
-            THS_Load_Thvnns_Dlg.Dispose();
+            THSDB.Dispose();
             arg1 = " -w" + " \"" + thsfn + "\"";
             string args = arg1 + " \"" + thl + "\"";
 

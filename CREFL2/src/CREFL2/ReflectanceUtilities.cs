@@ -108,21 +108,21 @@ namespace CREFL2
         /// </summary>
         public static float[] cdB(float[] x)
         {
-            float[] realz = new float[x.Length / 2];
-            float[] realz1 = new float[x.Length / 4];
+            float[] levels = new float[x.Length / 2];
+            float[] firstHalf = new float[x.Length / 4];
 
            
-            for (int i = 0; i < realz.Length; i++)
+            for (int i = 0; i < levels.Length; i++)
             {
-                realz[i] = (float)(Math.Log10(Math.Sqrt(x[2 * i] * x[2 * i] + x[2 * i + 1] * x[2 * i + 1]))) * 20.0f;
+                levels[i] = (float)(Math.Log10(Math.Sqrt(x[2 * i] * x[2 * i] + x[2 * i + 1] * x[2 * i + 1]))) * 20.0f;
             }
 
 
-            for (int i = 0; i < realz1.Length; i++)
+            for (int i = 0; i < firstHalf.Length; i++)
             {
-                realz1[i] = realz[i];
+                firstHalf[i] = levels[i];
             }
-            return realz1;
+            return firstHalf;
          
         }
 
@@ -134,32 +134,32 @@ namespace CREFL2
         public static float[] cdiv(float[] x, float[] y)
         {
             float[] real1 = new float[x.Length / 2];
-            float[] imag = new float[x.Length / 2];
+            float[] imag1 = new float[x.Length / 2];
             float[] real2 = new float[x.Length / 2];
             float[] imag2 = new float[x.Length / 2];
 
-            float[] realre = new float[x.Length / 2];
-            float[] imimag = new float[x.Length / 2];
+            float[] realOut = new float[x.Length / 2];
+            float[] imagOut = new float[x.Length / 2];
 
             float[] TF = new float[x.Length];
          
             for (int i = 0; i < real1.Length; i++)
             {
                 real1[i] = x[2 * i];
-                imag[i] = x[2 * i + 1];
+                imag1[i] = x[2 * i + 1];
                 real2[i] = y[2 * i];
                 imag2[i] = y[2 * i + 1];
             }
 
             for (int i = 0; i < real1.Length; i++)
             {
-                realre[i] = (real1[i] * real2[i] + imag[i] * imag2[i]) / (real2[i] * real2[i] + imag2[i] * imag2[i]);
-                imimag[i] = (imag[i] * real2[i] - real1[i] * imag2[i]) / (real2[i] * real2[i] + imag2[i] * imag2[i]);
+                realOut[i] = (real1[i] * real2[i] + imag1[i] * imag2[i]) / (real2[i] * real2[i] + imag2[i] * imag2[i]);
+                imagOut[i] = (imag1[i] * real2[i] - real1[i] * imag2[i]) / (real2[i] * real2[i] + imag2[i] * imag2[i]);
             }
             for (int i = 0; i < real1.Length; i++)
             {
-                TF[2 * i] = realre[i];
-                TF[2 * i + 1] = imimag[i];
+                TF[2 * i] = realOut[i];
+                TF[2 * i + 1] = imagOut[i];
             }
             return TF;
         }
@@ -280,7 +280,7 @@ namespace CREFL2
         /// </summary>
         private static List<string> ReadFile(string filename, bool reportError)
         {
-            List<string> CompMatrix = new List<string>();
+            List<string> lines = new List<string>();
             try
             {
                 using (StreamReader reader = new StreamReader(filename))
@@ -288,7 +288,7 @@ namespace CREFL2
                     string line;
                     while ((line = reader.ReadLine()) != null)
                     {
-                        CompMatrix.Add(line);
+                        lines.Add(line);
                     }
                 }
             }
@@ -300,7 +300,7 @@ namespace CREFL2
                 }
             }
 
-            return CompMatrix;
+            return lines;
         }
 
         public static void WriteFile(string filename, List<string> list)
@@ -329,7 +329,7 @@ namespace CREFL2
         {
             try
             {
-                string seg, tew, line;
+                string value1, value2, line;
                 using (StreamWriter writer = new StreamWriter(filename))
                 {
                     for (int i = 0; i < header.Count; i++)
@@ -338,9 +338,9 @@ namespace CREFL2
                     }
                     for (int i = 0; i < list1.Count; i++)
                     {
-                        seg = list1[i].ToString("0.00");
-                        tew = list2[i].ToString("0.00");
-                        line = string.Format(" {0,3}      {1,7}      {2,7}",i, seg, tew);
+                        value1 = list1[i].ToString("0.00");
+                        value2 = list2[i].ToString("0.00");
+                        line = string.Format(" {0,3}      {1,7}      {2,7}",i, value1, value2);
                         writer.WriteLine(line);
                     }
                 }
