@@ -44,7 +44,7 @@ namespace Audio
         public double[] GetLatency(int samprate, int deviceID)
         {            
             // Open the Device
-            OpenSoundCard((double)samprate, deviceID);
+            OpenSoundCard(samprate, deviceID);
 
             int nLoops = 3;			// Number of loops to repeat
             int nSegments = 5;
@@ -177,10 +177,10 @@ namespace Audio
         /// </returns>
         public string GetName()
         {
-            int iDriver, DeviceID;
+            int iDriver;
             iDriver = ARSC.ar_find_dev((int)ARSC.ARFindConsts.AR_FIND_DF_DRVR);
-            byte[] byAr = new byte[40];
-            DeviceID = ARSC.ar_dev_name(iDriver, byAr, 40);
+            byte[] byAr = new byte[ARSC.ARSC_NAMLEN];
+            ARSC.ar_dev_name(iDriver, byAr, ARSC.ARSC_NAMLEN);
             return pByteArrayToString(byAr);
         }
 
@@ -200,7 +200,7 @@ namespace Audio
             // name can repeat the previous entry.
             for (int j = 0; j < 25; j++)
             {
-                int DeviceID = ARSC.ar_dev_name(j, byAr, 80);
+                ARSC.ar_dev_name(j, byAr, 80);
                 soundCardList.Add(pByteArrayToString(byAr));
             }
             return soundCardList;
@@ -260,9 +260,8 @@ namespace Audio
                 {
                     SwitchDevice();
                 }
-                byte[] byAr = new byte[40];
-                int DeviceID = ARSC.ar_dev_name(nDevice, byAr, 40);
-                string xyz = String.Format("{0}", byAr);
+                byte[] byAr = new byte[ARSC.ARSC_NAMLEN];
+                ARSC.ar_dev_name(nDevice, byAr, ARSC.ARSC_NAMLEN);
                 name = pByteArrayToString(byAr);
                  
                 int iRet;
@@ -309,9 +308,9 @@ namespace Audio
             }
             // this is not perfect. There are negative values that have less amplitude...
             // but we'll just go with the more interesting values.
-            adsn = (Math.Pow(2, 23) - 1) / Math.Abs(range[0]);
-            da1sn = (Math.Pow(2, 15) - 1) / Math.Abs(outRange[0]);
-            da2sn = (Math.Pow(2, 15) - 1) / Math.Abs(outRange[1]);
+            adsn = ARSC.SCALE_24BIT / Math.Abs(range[0]);
+            da1sn = ARSC.SCALE_16BIT / Math.Abs(outRange[0]);
+            da2sn = ARSC.SCALE_16BIT / Math.Abs(outRange[1]);
             scale = Math.Abs(range[0]);
             // WaveToPascalSCALE is static, so the last card opened by any instance sets the scale
             // everyone reads.
@@ -542,10 +541,10 @@ namespace Audio
             int iRet = 0;
             count = 0;
             Num_Segments = sweeps;
-			int[] dummyIn = new int[msStim.Length];
-			for (int i = 0; i < dummyIn.Length; i++)
+			int[] silence = new int[msStim.Length];
+			for (int i = 0; i < silence.Length; i++)
 			{
-				dummyIn[i] = 0;
+				silence[i] = 0;
 			}
             try
             {
@@ -563,14 +562,14 @@ namespace Audio
                     int* dstAry = stackalloc int[msStim.Length * sweeps];
                     fixed (int* pMsStim = &msStim[0]) // stimulus
                     {
-                        fixed (int* pDummyIn = &dummyIn[0])
+                        fixed (int* pSilence = &silence[0])
                         {
                             // The output pointer list holds two entries per segment, one per
                             // channel. Entries whose parity equals ch point at the all-zero
                             // buffer, so with ch = 0 the even entries are silent and the odd
                             // entries carry the stimulus.
-                            int*[] precairyPtrAry = new int*[Num_Segments * 2];
-                            int*[] nondecayPtrAry = new int*[Num_Segments];
+                            int*[] outPtrAry = new int*[Num_Segments * 2];
+                            int*[] inPtrAry = new int*[Num_Segments];
 							// Fixed so that recording does occur simultaneously.  For some reason.
 							// Looking at the documentation only PlayBack should've needed to be fixed.
 							// Interleaved the pointers to the recorded signals and stimulus.
@@ -578,11 +577,11 @@ namespace Audio
                             {
                                if (i % 2 == ch)
                                 {
-                                    precairyPtrAry[i] = pDummyIn;
+                                    outPtrAry[i] = pSilence;
                                 }
                                 else
                                 {
-                                    precairyPtrAry[i] = pMsStim;
+                                    outPtrAry[i] = pMsStim;
                                 }
                             }
 
@@ -591,7 +590,7 @@ namespace Audio
                                 // Each segment's recording starts 8192 ints after the previous
                                 // one, matching the fixed 8192 in sizeInOut, so stimulus and
                                 // segment size have to agree with that constant.
-                                nondecayPtrAry[i] = &dstAry[i * 8192];
+                                inPtrAry[i] = &dstAry[i * 8192];
                             }
 
                             // OutBuffer is the stimulus 
@@ -599,7 +598,7 @@ namespace Audio
                             int iret = 0;
                             try
                             {
-                                iret = ARSC.ar_io_prepare(nDevice, nondecayPtrAry, precairyPtrAry, sizeInOut, Num_Segments, 1);
+                                iret = ARSC.ar_io_prepare(nDevice, inPtrAry, outPtrAry, sizeInOut, Num_Segments, 1);
                             }
                             catch (Exception e)
                             {
