@@ -494,7 +494,7 @@ namespace Audio {
 				int lp = -1;
 				// The cutoff is normalised by 16000, so 4000 gives 0.25.
 				float[] cf = {
-												 (float)PassBandLow / (float)16000
+												 (float)PassBandLow / 16000
 											 };
 				fixed (float* pA = &a[0])
 				fixed (float* pB = &b[0])
@@ -521,7 +521,7 @@ namespace Audio {
 				int lp = -1;
 				float[] input = PassBandLow > 0 ? rVal : OrigArr;
 				float[] cf = {
-												 (float)PassBandHigh / (float)16000
+												 (float)PassBandHigh / 16000
 											 };
 				fixed (float* pA = &a[0])
 				fixed (float* pB = &b[0])

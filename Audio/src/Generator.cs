@@ -51,15 +51,15 @@ namespace Audio
 
                 long fLength = fp.BaseStream.Length;
 
-                if (wfmt.wBitsPerSample == (long)16)
+                if (wfmt.wBitsPerSample == 16)
                 {
                     Read16(wfmt, fp, ms);
                 }
-                else if (wfmt.wBitsPerSample == (long)24)
+                else if (wfmt.wBitsPerSample == 24)
                 {
                     Read24(wfmt, fp, ms);
                 }
-                else if (wfmt.wBitsPerSample == (long)32)
+                else if (wfmt.wBitsPerSample == 32)
                 {
                     Read32(wfmt, fp, ms);
                 }
@@ -89,7 +89,7 @@ namespace Audio
 
             if (wfmt.nChannels == 1)
             {
-                for (long i = 0; i < (long)wfmt.dataLength; i += 2)
+                for (long i = 0; i < wfmt.dataLength; i += 2)
                 {
                     nL = rdr.ReadInt16();
                     iL = Convert16To32(nL);
@@ -105,7 +105,7 @@ namespace Audio
                         }
                         else
                         {
-                            wtr.Write((int)0);
+                            wtr.Write(0);
                         }
                         if (oEar == Ears.Right || oEar == Ears.Both)
                         {
@@ -113,14 +113,14 @@ namespace Audio
                         }
                         else
                         {
-                            rwtr.Write((int)0);
+                            rwtr.Write(0);
                         }
                     }
                 }
             }
             else if (wfmt.nChannels == 2)
             {
-                for (long i = 0; i < (long)wfmt.dataLength; i += 4)
+                for (long i = 0; i < wfmt.dataLength; i += 4)
                 {
                     nL = rdr.ReadInt16();
                     iL = Convert16To32(nL);
@@ -135,7 +135,7 @@ namespace Audio
                             }
                             else
                             {
-                                wtr.Write((int)0);
+                                wtr.Write(0);
                             }
                             if (oEar == Ears.Right || oEar == Ears.Both)
                             {
@@ -143,7 +143,7 @@ namespace Audio
                             }
                             else
                             {
-                                rwtr.Write((int)0);
+                                rwtr.Write(0);
                             }
                         }
                     }
@@ -169,7 +169,7 @@ namespace Audio
                     // The loop starts at 3, not 0, so one block fewer than dataLength /
                     // nBlockAlign is read; the 4-byte ReadInt32 on the final block would otherwise
                     // run past the data.
-                    for (int i = 3; i < (long)wfmt.dataLength; i += wfmt.nBlockAlign)
+                    for (int i = 3; i < wfmt.dataLength; i += wfmt.nBlockAlign)
                     {
                         if (wfmt.nBlockAlign == 4)
                         {
@@ -210,7 +210,7 @@ namespace Audio
                     int BlockAlign = wfmt.nBlockAlign;
                     // Starting at 6 reads one frame fewer than the data holds, for the same reason
                     // as the mono case: each 6-byte frame is read through two 4-byte reads.
-                    for (int i = 6; i < (long)wfmt.dataLength; i += BlockAlign)
+                    for (int i = 6; i < wfmt.dataLength; i += BlockAlign)
                     {
                         iL = rdr.ReadInt32();
                         if (wfmt.nBlockAlign == 6)
@@ -237,7 +237,7 @@ namespace Audio
                         }
                         else
                         {
-                            wtr.Write((int)0);
+                            wtr.Write(0);
                         }
                         iR = rdr.ReadInt32();
                         if (wfmt.nBlockAlign == 6)
@@ -264,7 +264,7 @@ namespace Audio
                         }
                         else
                         {
-                            rwtr.Write((int)0);
+                            rwtr.Write(0);
                         }
                     }
                 }
@@ -289,7 +289,7 @@ namespace Audio
                 BinaryWriter rwtr = new BinaryWriter(rms);
                 if (wfmt.nChannels == 1)
                 {
-                    for (int i = 0; i < (long)wfmt.dataLength; i += wfmt.nBlockAlign)
+                    for (int i = 0; i < wfmt.dataLength; i += wfmt.nBlockAlign)
                     {
                         if (wfmt.wFormatTag == 3)
                         {
@@ -310,7 +310,7 @@ namespace Audio
                 else if (wfmt.nChannels == 2)
                 {
                     // Starts at 8, so one stereo frame fewer is read than the data holds.
-                    for (int i = 8; i < (long)wfmt.dataLength; i += wfmt.nBlockAlign)
+                    for (int i = 8; i < wfmt.dataLength; i += wfmt.nBlockAlign)
                     {
                         if (wfmt.wFormatTag == 3)
                         {
@@ -327,7 +327,7 @@ namespace Audio
                         }
                         else
                         {
-                            wtr.Write((int)0);
+                            wtr.Write(0);
                         }
                         if (wfmt.wFormatTag == 3)
                         {
@@ -344,7 +344,7 @@ namespace Audio
                         }
                         else
                         {
-                            rwtr.Write((int)0);
+                            rwtr.Write(0);
                         }
                     }
                 }
@@ -655,43 +655,43 @@ namespace Audio
         /// </summary>
         private static int Convert16To32(short n)
         {
-            double val = (double)(n) / ((double)(Max16));
-            int rval = (int)(val* (double)(Max32));
+            double val = (double)n / Max16;
+            int rval = (int)(val * Max32);
             return rval;
         }
 
         private static short Convert32To16(int n)
         {
-            double val = (double)(n) / ((double)(Max32));
-            short rVal = (short)(val * (double)(Max16));
+            double val = (double)n / Max32;
+            short rVal = (short)(val * Max16);
             return rVal;
         }
 
         private static int Convert24To32(int n)
         {
-            double val = (double)(n) / ((double)Max24);
-            int rval = (int)(val * (double)Max32);
+            double val = (double)n / Max24;
+            int rval = (int)(val * Max32);
             return rval;
         }
 
         private static int Convert32To24(int n)
         {
-            double val = (double)(n) / ((double)Max32);
-            int rVal = (int)(val * (double)Max24);
+            double val = (double)n / Max32;
+            int rVal = (int)(val * Max24);
             return rVal;
         }
 
         private static float Convert32IntTo32IEEE(int n)
         {
-            float rVal = (float)(((double)n) / ((double)Max32));
+            float rVal = (float)((double)n / Max32);
             return rVal;
         }
 
         private static int Convert16To24(short n)
         {
-            double val = (double)(n) / ((double)(Max16));
+            double val = (double)n / Max16;
             // Half of 24-bit full scale, so 32767 becomes 4194303.
-            int rval = (int)(val * (double)(Max24)/(double)2);
+            int rval = (int)(val * Max24 / 2);
             return rval;
         }
 
@@ -735,7 +735,7 @@ namespace Audio
           
             for (int i = 0; i < x.Length; i++)
             {
-                buf[i] = x[i]*Math.Pow(10.0, (-1.0 * (double)attn) / 20.0);
+                buf[i] = x[i]*Math.Pow(10.0, (-1.0 * attn) / 20.0);
               
             }
             for (int i = 0; i < buf.Length; i++)
@@ -756,7 +756,7 @@ namespace Audio
             int n;
             for (n = 0; n < arr.Length; n++)
             {
-                d = (double)arr[n];
+                d = arr[n];
                 if (d != 0)
                 {
                     if (d != 0) d = Math.Abs(d);
@@ -766,8 +766,8 @@ namespace Audio
             }  // for
 
 
-            double atn = dmax == 0 ? 0 : (double)Level / (double)dmax;
-            for (int i = 0; i < arr.Length; i++) arr[i] = (int)((double)arr[i] * atn);
+            double atn = dmax == 0 ? 0 : Level / dmax;
+            for (int i = 0; i < arr.Length; i++) arr[i] = (int)(arr[i] * atn);
             return arr;
  
         }
@@ -779,7 +779,7 @@ namespace Audio
 
         public void SetSampleRate(int samprate)
         {
-            SampleRate = (double)samprate;
+            SampleRate = samprate;
         }
 
         /// <summary>
@@ -802,7 +802,7 @@ namespace Audio
             int nFFT;
             int[] x = new int[nPts];
 
-            nFFT = (int)(nPts / 2);
+            nFFT = nPts / 2;
             double dl;
             float[] xrf = new float[nFFT];
             float[] Sp = new float[nFFT];
@@ -836,8 +836,8 @@ namespace Audio
 
             top = Math.Log10(f1);
             bottom = Math.Log10(f2);
-            exp = Math.Log10((double)level1);
-            scale = Math.Log10((double)levelN);
+            exp = Math.Log10(level1);
+            scale = Math.Log10(levelN);
             // Slope of log level against log frequency; scale then makes the curve equal level1 at
             // f1, so the magnitudes join at both edges.
             slope = (scale - exp) / (bottom - top);
@@ -847,13 +847,13 @@ namespace Audio
             {
                 Sp[i] = level1;
             }
-            for (int i = (int)idx2; i < nFFT; i++)
+            for (int i = idx2; i < nFFT; i++)
             {
-                Sp[i] = (float)levelN;
+                Sp[i] = levelN;
             }
             for (int i = idx1; i < idx2; i++)
             {
-                f = (double)i / (double)nFFT * Fs / 2;
+                f = (double)i / nFFT * Fs / 2;
                 Sp[i] = (float)(scale * Math.Pow(f, slope));
             }
             // DC and the Nyquist bin are zero so the inverse transform gives a real signal with no
@@ -865,8 +865,8 @@ namespace Audio
                 i2 = i1 + 1;
                 // xrf values are turned into phase angles by multiplying by 2 pi.
                 df = twoPi * xrf[i];
-                SpCmplx[i1] = Sp[i] * (float)Math.Cos((double)df);
-                SpCmplx[i2] = Sp[i] * (float)Math.Sin((double)df);
+                SpCmplx[i1] = Sp[i] * (float)Math.Cos(df);
+                SpCmplx[i2] = Sp[i] * (float)Math.Sin(df);
             }
             SpCmplx[nPts] = 0.0f;
             unsafe

@@ -346,25 +346,10 @@ namespace MatLoadSave
             
 
             float[] stm = Array.ConvertAll<double, float>(var.stim, (e)=>(float)e);
-            byte[] st = MatSave.ConvertToByteArray(filename);
-            byte[] df = MatSave.ConvertToByteArray(var.stmfn);
-            double rate = var.rate;
-            double at = var.attn;
-            double mp = var.mpsn;
-            double d = var.diam;
-            double t = var.temp;
-            double s = var.scale;
-            double adsn = var.adsn;
-            double da1sn = var.da1sn;
-            double da2sn = var.da2sn;
-
-            int nr = Convert.ToInt32(var.reps);
-            int ns = Convert.ToInt32(var.sets);
-            int np = Convert.ToInt32(var.npts);
-            int nc = Convert.ToInt32(var.ncav);
-            int no = Convert.ToInt32(var.nsrc);
-            int ni = Convert.ToInt32(var.nadc);
-            MatSave.save_cal_nosoundcardwithdifference(stm, calarray,difarray, rate, at,mp,d,t,s,adsn,da1sn,da2sn, nr,ns,np,nc,no,ni,df ,st);
+            MatSave.save_cal_nosoundcardwithdifference(stm, calarray, difarray, var.rate, var.attn, var.mpsn, var.diam, var.temp, var.scale,
+                var.adsn, var.da1sn, var.da2sn, Convert.ToInt32(var.reps), Convert.ToInt32(var.sets), Convert.ToInt32(var.npts),
+                Convert.ToInt32(var.ncav), Convert.ToInt32(var.nsrc), Convert.ToInt32(var.nadc),
+                MatSave.ConvertToByteArray(var.stmfn), MatSave.ConvertToByteArray(filename));
         }
     }
 

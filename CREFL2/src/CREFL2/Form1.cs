@@ -120,8 +120,7 @@ namespace CREFL2
             if (s == null) s = new Audio.SoundCard();
             // The device index must be in Parameters before UpdateStimulus opens the card with
             // intSoundCard.
-            int j = s.ASIOdevice(s);
-            Parameters.Instance.intSoundCard = j;
+            Parameters.Instance.intSoundCard = s.ASIOdevice(s);
 
             UpdateStimulus();
 
@@ -233,13 +232,10 @@ namespace CREFL2
             // The card is opened only if it is closed, which is how it reopens after ClearAll
             // closed it, or if Options chose another device.
             if (!s.Open || s.nDevice != Parameters.Instance.intSoundCard) s.OpenSoundCard(Parameters.Instance.SampleRate, Parameters.Instance.intSoundCard);
-            string soundT = "I/O device: " + s.name;
-            lblSoundCard.Text = soundT;
+            lblSoundCard.Text = "I/O device: " + s.name;
 
-            string dirT = "Working Directory: " + Directory.GetCurrentDirectory();
-            lblDir.Text = dirT;
-            string verDate = "Last update: 03-Oct-2016";
-            lblVerDate.Text = verDate;
+            lblDir.Text = "Working Directory: " + Directory.GetCurrentDirectory();
+            lblVerDate.Text = "Last update: 03-Oct-2016";
         }
 
         public void UpdateTestVariables()
@@ -1270,7 +1266,7 @@ namespace CREFL2
             int cMethod;
             Form CalibDB = new CalibrateDB();
             CalibDB.ShowDialog();
-            cMethod = Convert.ToInt32(CalibrateDB.CalibMethod);
+            cMethod = CalibrateDB.CalibMethod;
             int windowsBits;
             // The x86 Program Files folder is taken as the sign of a 64-bit Windows install.
             if (Directory.Exists(@"C:\Program Files (x86)"))
@@ -1394,11 +1390,7 @@ namespace CREFL2
             File.Delete("ps02.txt");
             File.Delete("zs01.txt");
             File.Delete("zs02.txt");
-            string arg1;
-
-            string args;
-            arg1 = " -w" + " \"" + filename + "\"";
-            args = arg1;
+            string args = " -w" + " \"" + filename + "\"";
 
             Process process = new Process();
             process.StartInfo.FileName = @"prbths.exe"; //Executable file here

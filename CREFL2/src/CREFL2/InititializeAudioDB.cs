@@ -89,13 +89,8 @@ namespace CREFL2
 
         public bool RequireReboot(string msg)
         {
-            bool rebootRequired = false; 
             // The match is case-sensitive, so "Reboot" alone does not set the flag.
-            if (msg.Contains("reboot"))
-            {
-                rebootRequired = true;
-            }
-            return rebootRequired;
+            return msg.Contains("reboot");
         }
 
         /// <summary>

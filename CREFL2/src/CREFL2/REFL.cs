@@ -63,7 +63,7 @@ namespace CREFL2
             x = SetPeakLevel(x, Level);
             for (int j = 0; j < x.Length; j++)
             {
-                x[j] = (x[j] * (float)Math.Pow(10,(double) (-attn / 20.0)));
+                x[j] = (x[j] * (float)Math.Pow(10, -attn / 20.0));
             }
             return x;
         }
@@ -83,7 +83,7 @@ namespace CREFL2
             }
             // An all-zero array leaves pval at 0, so the scale becomes infinity and the samples
             // become NaN.
-            float scale = ((float)Level) / pval;
+            float scale = Level / pval;
             for (int i = 0; i < arr.Length; ++i)
             {
                 arr[i] = arr[i] * scale;
@@ -126,8 +126,7 @@ namespace CREFL2
             int offset = 0;
             foreach (float value in floatarray)
             {
-                float f = (float)value;
-                Byte[] b = BitConverter.GetBytes(f);
+                Byte[] b = BitConverter.GetBytes(value);
 
                 for (int i = 0; i < 4; i++)
                 {

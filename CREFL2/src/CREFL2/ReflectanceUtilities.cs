@@ -15,14 +15,12 @@ namespace CREFL2
     {
         public static float[] DoublesToFloats(double[] input) //utility to convert a double [] to float []
         {
-            float t;
             if (input == null) { return null; } // input can't be null
 
             float[] output = new float[input.Length]; //get length of Double[]
             for (int i = 0; i < input.Length; i++) //Convert
             {
-                t = (float)input[i];
-                output[i] = (float)t;    
+                output[i] = (float)input[i];
             }
             return output;
         }
@@ -184,14 +182,12 @@ namespace CREFL2
 
         public static double[] FloatsToDoubles(float[] input) //utility to convert a float [] to double []
         {
-            float t;
             if (input == null) { return null; } // input can't be null
 
             double[] output = new double[input.Length]; //get length of Float[]
             for (int i = 0; i < input.Length; i++) //Convert
             {
-                t = (float)input[i];
-                output[i] = (float)t;
+                output[i] = input[i];
             }
             return output;
         }
