@@ -755,7 +755,7 @@ namespace CREFL2
             for (int i = 0; i < sPrim.Length; i++) {
                 // Stimulus spectrum values whose magnitude is below 2.2E-16 are raised to it, so
                 // the cdiv below never divides by zero.
-                if (Math.Abs(sPrim[i]) < 2.2E-16) { sPrim[i] = (float)2.2E-16; }
+                if (Math.Abs(sPrim[i]) < Audio.SigPro.EPS) { sPrim[i] = (float)Audio.SigPro.EPS; }
             }
 
             dCal = dat.cal;
@@ -932,7 +932,7 @@ namespace CREFL2
                 double sweeps = lst[m].reps;
                 // The divisor is 2 * sweeps times 8388607 (2^23 - 1, the largest 24-bit signed
                 // value) times mpsn. With 16 sweeps that is 268435424 * mpsn.
-                sampln = 1 / ((2.0 * sweeps) * (Math.Pow(2, 23.0) - 1) * k);
+                sampln = 1 / ((2.0 * sweeps) * Audio.ARSC.SCALE_24BIT * k);
                 dat.adsn = s.adsn;
                 dat.da1sn = s.da1sn;
                 dat.da2sn = s.da2sn;
@@ -943,7 +943,7 @@ namespace CREFL2
                 stim = stims[m];
                 // Peak set to 32767, the largest 16-bit signed value, before the stimulus is
                 // written.
-                stim = REFL.SetPeakLevel(stim, 32767);
+                stim = REFL.SetPeakLevel(stim, Audio.ARSC.SCALE_16BIT);
                 dat.stim = ReflectanceUtilities.FloatsToDoubles(stim);
                 dat.stmfn = lst[m].stmfn;
                 dat.cal = new double[2][];
@@ -1033,7 +1033,7 @@ namespace CREFL2
             double k = s.mpsn;
             double sweeps = Parameters.Instance.Sweeps;
 
-            sampln = 1 / ((2.0 * sweeps) * (Math.Pow(2, 23.0) - 1) * k);
+            sampln = 1 / ((2.0 * sweeps) * Audio.ARSC.SCALE_24BIT * k);
 
             dat.adsn = s.adsn;
             dat.da1sn = s.da1sn;
@@ -1050,7 +1050,7 @@ namespace CREFL2
             dat.rate = Parameters.Instance.SampleRate;
             dat.reps = sweeps;
             dat.sets = Parameters.Instance.SweepSets;
-            stim = REFL.SetPeakLevel(stim, 32767);   // Normalize before storing
+            stim = REFL.SetPeakLevel(stim, Audio.ARSC.SCALE_16BIT);   // Normalize before storing
             dat.stim = ReflectanceUtilities.FloatsToDoubles(stim);
             dat.stmfn = Parameters.Instance.StimShortName;
             dat.temp = 25;
