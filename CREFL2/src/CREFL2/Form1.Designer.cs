@@ -34,7 +34,7 @@ namespace CREFL2
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Form1));
             this.btnRun = new System.Windows.Forms.Button();
             this.contextSummary = new System.Windows.Forms.ContextMenuStrip(this.components);
-            this.aToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.sendToToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.cToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.oAEToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.repeatToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -48,7 +48,7 @@ namespace CREFL2
             this.signalOptionsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.soundCardToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.calibrationToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.lToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.loadSettingsFileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.creditsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
             this.splitContainer2 = new System.Windows.Forms.SplitContainer();
@@ -151,19 +151,19 @@ namespace CREFL2
             // contextSummary
             // 
             this.contextSummary.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.aToolStripMenuItem,
+            this.sendToToolStripMenuItem,
             this.repeatToolStripMenuItem});
             this.contextSummary.Name = "contextMenuStrip1";
             this.contextSummary.Size = new System.Drawing.Size(118, 48);
             // 
-            // aToolStripMenuItem
+            // sendToToolStripMenuItem
             // 
-            this.aToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.sendToToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.cToolStripMenuItem,
             this.oAEToolStripMenuItem});
-            this.aToolStripMenuItem.Name = "aToolStripMenuItem";
-            this.aToolStripMenuItem.Size = new System.Drawing.Size(117, 22);
-            this.aToolStripMenuItem.Text = "Send to ";
+            this.sendToToolStripMenuItem.Name = "sendToToolStripMenuItem";
+            this.sendToToolStripMenuItem.Size = new System.Drawing.Size(117, 22);
+            this.sendToToolStripMenuItem.Text = "Send to ";
             // 
             // cToolStripMenuItem
             // 
@@ -188,7 +188,7 @@ namespace CREFL2
             this.menuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.fileToolStripMenuItem,
             this.mnuSettings,
-            this.lToolStripMenuItem,
+            this.loadSettingsFileToolStripMenuItem,
             this.creditsToolStripMenuItem});
             this.menuStrip1.Location = new System.Drawing.Point(0, 0);
             this.menuStrip1.Name = "menuStrip1";
@@ -267,12 +267,12 @@ namespace CREFL2
             this.calibrationToolStripMenuItem.Text = "Thevenin Calibration";
             this.calibrationToolStripMenuItem.Click += new System.EventHandler(this.calibrationToolStripMenuItem_Click);
             // 
-            // lToolStripMenuItem
+            // loadSettingsFileToolStripMenuItem
             // 
-            this.lToolStripMenuItem.Name = "lToolStripMenuItem";
-            this.lToolStripMenuItem.Size = new System.Drawing.Size(111, 20);
-            this.lToolStripMenuItem.Text = "Load Settings File";
-            this.lToolStripMenuItem.Click += new System.EventHandler(this.lToolStripMenuItem_Click);
+            this.loadSettingsFileToolStripMenuItem.Name = "loadSettingsFileToolStripMenuItem";
+            this.loadSettingsFileToolStripMenuItem.Size = new System.Drawing.Size(111, 20);
+            this.loadSettingsFileToolStripMenuItem.Text = "Load Settings File";
+            this.loadSettingsFileToolStripMenuItem.Click += new System.EventHandler(this.loadSettingsFileToolStripMenuItem_Click);
             // 
             // creditsToolStripMenuItem
             // 
@@ -1025,7 +1025,7 @@ namespace CREFL2
 
         private System.Windows.Forms.Button btnRun;
         private System.Windows.Forms.ContextMenuStrip contextSummary;
-        private System.Windows.Forms.ToolStripMenuItem aToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem sendToToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem cToolStripMenuItem;
         private System.Windows.Forms.MenuStrip menuStrip1;
         private System.Windows.Forms.ToolStripMenuItem mnuSettings;
@@ -1042,7 +1042,7 @@ namespace CREFL2
         private System.Windows.Forms.Label label2;
         private System.Windows.Forms.CheckBox btnHZoomTL;
         private System.Windows.Forms.CheckBox btnHZoomTR;
-        private System.Windows.Forms.ToolStripMenuItem lToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem loadSettingsFileToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem creditsToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem oAEToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem repeatToolStripMenuItem;

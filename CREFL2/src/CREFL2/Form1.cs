@@ -1231,7 +1231,7 @@ namespace CREFL2
             zedTHp.Refresh();
         }
 
-        private void lToolStripMenuItem_Click(object sender, EventArgs e)
+        private void loadSettingsFileToolStripMenuItem_Click(object sender, EventArgs e)
         {
             LoadSettingsFile();
         }
